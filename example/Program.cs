@@ -37,7 +37,6 @@ public static class Program
         else if (w[0] == "drag" && float.TryParse(w[1], out float dx)) { Press(dx); }
         else if (w[0] == "wait" && float.TryParse(w[1], out float seconds)) { Engine.Run(seconds); }
         else if (!replay) { return "not understood, or not on the screen: " + line; }
-        // The Replay button of the Won screen, else of the Lost panel.
         else if (won != null) { won.GetComponent<WonScreenScript>().RePlay(); }
         else { GameObject.Find("EventSystem").GetComponent<Security>().RePlay(); }
         Engine.Run(replay ? 0.5f : 0);
@@ -91,7 +90,7 @@ public static class Program
         EnemySpawner es = sec.ES = Add<EnemySpawner>("EnemySpawner");
         es.Planet = sec.PlanetPref = Make("Earth", "Planet", 5).AddComponent<PlanetPrefs>();
         GameObject cam = Make("Main Camera", "MainCamera");
-        cam.transform.position = new Vector3(0, 0, -60);
+        cam.transform.position = new(0, 0, -60);
         cam.AddComponent<Camera>();
         CameraMoves moves = cam.AddComponent<CameraMoves>();
         moves.enabled = false;
@@ -112,7 +111,7 @@ public static class Program
 
         StartPanelScript sps = Add<StartPanelScript>("Canvas");
         sps.PanelIMG = Add<Image>("StartPanel");
-        sps.PanelIMG.color = new Color(0, 0, 0, 1);
+        sps.PanelIMG.color = new(0, 0, 0, 1);
         sps.AR = new[] { Add<Animator>("Intro"), Add<Animator>("Menu") };
         sps.CamMov = moves;
         sps.PointHelp = Add<PointerHelper>("PointHelp", active: false).gameObject;

@@ -5,10 +5,11 @@ using Xunit;
 
 public class GameTests
 {
-    string prefs = Path.GetTempFileName();
+    string prefs = Path.GetTempPath() + "game.prefs";
 
     public GameTests()
     {
+        File.Delete(prefs);
         PlayerPrefs.Load(prefs);
         Program.Start();
     }
@@ -48,7 +49,7 @@ public class GameTests
     [Fact]
     public void EnemyWaves()
     {
-        Play("click Earth", "wait 27");
+        Assert.Contains("enemies: 3", Play("click Earth", "wait 27"));
         Assert.Equal("Red(Clone)", Sec.ES.EnemyList[2].name);
         Sec.ES.EnemyList.ForEach(Object.Destroy);
         Assert.Contains("enemies: 1", Play("wait 0.5"));
@@ -69,7 +70,7 @@ public class GameTests
     {
         Play("click Earth", "wait 24");
         Shoot("Green(Clone)", GameObject.Find("Ship1"), 5);
-        GameObject.Find("Blue(Clone)").transform.position = new Vector3();
+        GameObject.Find("Blue(Clone)").transform.position = new();
         Play("wait 0.1");
         Assert.Single(Sec.ES.EnemyList);
         Assert.Equal(100, Sec.Score);

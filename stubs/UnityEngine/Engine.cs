@@ -221,7 +221,7 @@ public struct Quaternion
         Vector3 a = fromDirection.normalized;
         float w = 1 + Vector3.Dot(a, toDirection.normalized);
         // Opposite: a half turn round a square axis.
-        if (w < 1e-4f) { return AngleAxis(180, Vector3.Cross(a, MathF.Abs(a.x) < 0.9f ? new Vector3(1, 0, 0) : Vector3.up)); }
+        if (w < 1e-4f) { return AngleAxis(180, Vector3.Cross(a, MathF.Abs(a.x) < 0.9f ? new(1, 0, 0) : Vector3.up)); }
         return new(Vector3.Cross(a, toDirection.normalized) * (1 / MathF.Sqrt(2 * w)), MathF.Sqrt(2 * w) / 2);
     }
     public static Quaternion operator *(Quaternion a, Quaternion b) => new(b.xyz * a.w + a.xyz * b.w + Vector3.Cross(a.xyz, b.xyz), a.w * b.w - Vector3.Dot(a.xyz, b.xyz));
@@ -259,7 +259,7 @@ public static class Input
 public class Camera : Component
 {
     public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera")[0].GetComponent<Camera>();
-    public Ray ScreenPointToRay(Vector3 position) => new Ray { origin = transform.position + transform.rotation * new Vector3(position.x, position.y, 0), direction = transform.forward };
+    public Ray ScreenPointToRay(Vector3 position) => new() { origin = transform.position + transform.rotation * new Vector3(position.x, position.y, 0), direction = transform.forward };
     public Vector3 WorldToScreenPoint(Vector3 position) => Quaternion.Inverse(transform.rotation) * (position - transform.position);
 }
 
