@@ -18,7 +18,7 @@ public class StartPanelScript : MonoBehaviour
         SPS = GetComponent<StartPanelScript>();
     }
 
-    void FixedUpdate()
+    void Update()
     {
         RaycastHit hit;
         // C lets the planet pick happen only once.
