@@ -68,11 +68,11 @@ public class ShootingScript : MonoBehaviour
         {
             // Fire interval shrinks with level. At lvl 1 it is 0.6 s, and one upgrade (lvl 1.8)
             // makes it about 0.33 s. Enemies always fire every 1.5 s.
-            CanShoot = ShootTime > 0.6f/lvl ? true : false;
+            CanShoot = ShootTime > 0.6f/lvl;
         }
         else
         {
-            CanShoot = ShootTime > 1.5f ? true : false;
+            CanShoot = ShootTime > 1.5f;
         }
         if (CanShoot && CurTarget != null) { Shooting(); }
     }
@@ -123,7 +123,7 @@ public class ShootingScript : MonoBehaviour
             {
                 if (hit.collider.tag == TargetTag)
                 {
-                    GameObject BulletEntity = Instantiate(Bullet, transform.position + TargetPoint, Gun.rotation);
+                    Instantiate(Bullet, transform.position + TargetPoint, Gun.rotation);
                     ShootTime = 0;
                 }
                 else
@@ -143,7 +143,7 @@ public class ShootingScript : MonoBehaviour
             {
                 if (hit.collider.tag == TargetTag)
                 {
-                    GameObject BulletEntity = Instantiate(Bullet, transform.position + TargetPoint, Curquat);
+                    Instantiate(Bullet, transform.position + TargetPoint, Curquat);
                     ShootTime = 0;
                 }
                 else
@@ -164,7 +164,7 @@ public class ShootingScript : MonoBehaviour
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             if (Physics.Raycast(ray, out hit) && hit.collider.gameObject == gameObject)
             {
-                if(Sec.UpgradeNotif.activeSelf == true)
+                if(Sec.UpgradeNotif.activeSelf)
                 {
                     Sec.UpgradeNotif.SetActive(false);
                 }
