@@ -6,7 +6,6 @@ public class StartPanelScript : MonoBehaviour
 {
     public Image PanelIMG;
     public Animator[] AR;
-    StartPanelScript SPS;
     public CameraMoves CamMov;
     int C;
     public GameObject PointHelp;
@@ -15,7 +14,6 @@ public class StartPanelScript : MonoBehaviour
     void Awake()
     {
         StartCoroutine(FadeOut());
-        SPS = GetComponent<StartPanelScript>();
     }
 
     void Update()
@@ -78,7 +76,7 @@ public class StartPanelScript : MonoBehaviour
                 Sec.text.gameObject.SetActive(true);
                 Sec.Showtime.gameObject.SetActive(true);
                 Sec.StartCoroutine(Sec.Timer());
-                Destroy(SPS);
+                Destroy(this);
             }
             yield return new WaitForSeconds(0.28f);
         }
