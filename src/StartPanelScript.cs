@@ -7,7 +7,7 @@ public class StartPanelScript : MonoBehaviour
     public Image PanelIMG;
     public Animator[] AR;
     public CameraMoves CamMov;
-    int C;
+    int Picks;
     public GameObject PointHelp;
     public Security Sec;
     public Animation LaunchButt;
@@ -19,13 +19,13 @@ public class StartPanelScript : MonoBehaviour
     void Update()
     {
         RaycastHit hit;
-        // C lets the planet pick happen only once.
-        if (Input.GetMouseButtonUp(0) && C == 0)
+        // Picks lets the planet pick happen only once.
+        if (Input.GetMouseButtonUp(0) && Picks == 0)
         {
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             if (Physics.Raycast(ray, out hit) && hit.collider.name == "Earth")
             {
-                C++;
+                Picks++;
                 CamMov.enabled = true;
                 CamMov.LookTarget = hit.collider.transform;
                 CamMov.ActivePointer = true;
