@@ -9,6 +9,8 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine;
 
+// == also takes a destroyed object for null; Equals stays by reference.
+#pragma warning disable CS0660, CS0661
 public class Object
 {
     internal bool dead;
