@@ -20,7 +20,7 @@ public class EnemySpawner : MonoBehaviour
             for (int i = 0; i < 3 * w && Planet.Health >= 1; i++)
             {
                 Vector3 Pos = Planet.transform.position + Camera.main.transform.rotation * Quaternion.AngleAxis(360f * i / (3 * w), Vector3.forward) * Vector3.up * 20;
-                EnemyList.Add(Instantiate(Prefabs[i % 3], Pos, Quaternion.FromToRotation(Vector3.up, Planet.transform.position - Pos)));
+                EnemyList.Add(Instantiate(Prefabs[i % Prefabs.Length], Pos, Quaternion.FromToRotation(Vector3.up, Planet.transform.position - Pos)));
                 yield return new WaitForSeconds(1);
             }
             while (EnemyList.Count != 0)
